@@ -146,7 +146,7 @@ namespace UnityEngine
     {
         private static readonly System.Random Rng = new System.Random();
 
-        /// <summary>A float between min and max, both included.</summary>
+        /// <summary>A float from min up to, but not including, max.</summary>
         public static float Range(float min, float max) => min + (float)Rng.NextDouble() * (max - min);
     }
 
